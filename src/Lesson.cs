@@ -1,16 +1,6 @@
 using System;
 using UnityEngine;
 
-public enum LessonType{
-	ANIMATE,
-	STORYBOOK,
-	GAME,
-	CARD,
-	WORD_PICTURE,
-	PRE_POST,
-	FLASH
-}
-
 [Serializable]
 public class Lesson{
 	public string title; // lesson title

@@ -93,6 +93,17 @@ public partial class StoryBook :  MonoBehaviour
 		SrtParser();
 		NewSub ();
 	}
+
+	// prepare subtitle[sub_index]: its words share the line's time
+	public virtual void NewSub ()
+	{
+		words = subtitle [sub_index].Trim ().Split (' ');
+		word_time = new float[words.Length];
+		for (int w = 0; w < words.Length; w++)
+			word_time [w] = (time [1, sub_index] - time [0, sub_index]) / words.Length;
+		word_index = 0;
+		word_count = word_time [0];
+	}
 	
 	public virtual void Update ()
 	{

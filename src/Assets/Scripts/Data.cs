@@ -147,3 +147,8 @@ public class Data:MonoBehaviour {
 		}
 	}
 }
+
+//Data.runplatform values
+public class Platform {
+	public const int PC=0;
+}

@@ -32,6 +32,10 @@ public class SlidesControl : MonoBehaviour
 	private Rect slide_rect = new Rect(20,150,140,140);
 	private int rows =4;
 	private int columns =4;//number of slides
+	private Rect quit_rect = new Rect(905, 30, 80, 40);
+	private Rect left_pos = new Rect(735, 680, 60, 50);
+	private Rect page_pos = new Rect(800, 680, 60, 40);
+	private Rect right_pos = new Rect(845, 680, 60, 50);
 	//Modile UI
 	private Rect quit_rect_M = new Rect( 520,5,100, 60),			
 					test_border_rect_M = new Rect( 0, 0, Conf.X_M, Conf.Y_M),
@@ -72,10 +76,7 @@ public class SlidesControl : MonoBehaviour
 	public virtual void GetTotalPage()
 	{
 		if(Data.runplatform == Platform.PC)
-		{
-			print("xxx");
-			total_page = Account.lessons.Length / (GUI_Lessons.rows*GUI_Lessons.columns+1) + 1;
-		}
+			total_page = (Account.lessons[Control_Lessons.play_lesson_i].total_slides - 1) / (rows*columns) + 1;
 		else
 			total_page = (Account.lessons[Control_Lessons.play_lesson_i].total_slides + 1) / (rows_M*columns_M+1) + 1;		
 	}
@@ -88,6 +89,21 @@ public class SlidesControl : MonoBehaviour
 			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1.0f * Screen.width /  Conf.X, 1.0f * Screen.height / Conf.Y, 1.0f));
 			GUI.DrawTexture(test_border_rect, bg_pic);			
 			GUI.Label(title_rect,"Select Slide", "url");
+			if(GUI.Button(quit_rect, "Menu"))
+				Menu();
+			
+			GUI.BeginGroup(test_border_rect);
+			ShowSlides();
+			GUI.EndGroup();
+			
+			if(Input.GetKeyDown(KeyCode.Escape))
+				Menu();
+			
+			if(GUI.Button(left_pos, "<"))
+				LeftPage();
+			if(GUI.Button(right_pos, ">"))
+				RightPage();
+			GUI.Label(page_pos, cur_page+"/"+total_page);
 		}
 		else//mobile
 		{
@@ -118,10 +134,16 @@ public class SlidesControl : MonoBehaviour
 		}
 	}
 	
+	public virtual void ShowSlides()
+	{
+		for(int i = (cur_page-1)*(rows*columns); i < Account.lessons[Control_Lessons.play_lesson_i].total_slides && i < cur_page*(rows*columns); i++)
+			DisplaySlide(i%(rows*columns), i);
+	}
+	
 	public virtual void ShowSlides_M()
 	{
 		int index = 0;
-		for(int i = 0; i < Account.lessons[Control_Lessons.play_lesson_i].total_slides + 1; i++)
+		for(int i = 0; i < Account.lessons[Control_Lessons.play_lesson_i].total_slides + (cur_page > 1 ? 1 : 0); i++)
 		{
 			if(index >= (cur_page-1)*(rows_M * columns_M) && index < cur_page * (rows_M*columns_M))
 			{
@@ -146,6 +168,19 @@ public class SlidesControl : MonoBehaviour
 		Rect slide_pos = slide_rect_M;
 		slide_pos.x = slide_rect_M.x + _count%columns_M *(slide_gap_x_M+480);
 		slide_pos.y = slide_rect_M.y + _count/columns_M *(slide_gap_y_M+155);
+		DrawSlide(slide_pos, _i);
+	}
+	
+	public virtual void DisplaySlide(int _count, int _i)
+	{
+		Rect slide_pos = slide_rect;
+		slide_pos.x = slide_rect.x + _count%columns *(slide_gap_x+140);
+		slide_pos.y = slide_rect.y + _count/columns *(slide_gap_y+70);
+		DrawSlide(slide_pos, _i);
+	}
+	
+	public virtual void DrawSlide(Rect slide_pos, int _i)
+	{
 		GUI.color = new Color(1,1,1, 0.8f);
 		if(_i <= Account.lessons[Control_Lessons.play_lesson_i].com_slides)
 		{
@@ -157,7 +192,7 @@ public class SlidesControl : MonoBehaviour
 		
 		GUI.color = new Color(1,1,1, 1f);
 		GUI.BeginGroup(slide_pos);	
-		if(Account.lessons[_i].picture)		
+		if(Account.lessons[Control_Lessons.play_lesson_i].slide_pic[_i])		
 			GUI.DrawTexture(new Rect(7,23,104,104), Account.lessons[Control_Lessons.play_lesson_i].slide_pic[_i]);
 		GUI.DrawTexture(new Rect(5,19,110,110), frame);
 		if(_i+1 <= Account.lessons[Control_Lessons.play_lesson_i].com_slides)

@@ -441,8 +441,7 @@ public class CorrectPic : MonoBehaviour
 				running = false;
 				slide_end = true;
 				UpdadeScore();
-				if (cur_test_num + 1 != Account.lessons[Control_Lessons.play_lesson_i].total_slides)
-					SlidesControl.UpdateNewSlide(Control_Lessons.play_lesson_i, cur_test_num + 1);
+				SlidesControl.UpdateNewSlide(Control_Lessons.play_lesson_i, cur_test_num + 1);
 			}
 		}
 	}

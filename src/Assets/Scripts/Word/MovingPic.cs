@@ -413,6 +413,7 @@ public class MovingPic : MonoBehaviour
 			yield return new WaitForSeconds (1);
 			
 			cur_num += 1;
+			score+= cur_score;
 			
 			if( cur_num % 4 == 0 ){
 				Data.RandomRow();
@@ -421,11 +422,8 @@ public class MovingPic : MonoBehaviour
 				
 				slide_end = true;
 				
-				if( (cur_test_num + 1) != Account.lessons[Control_Lessons.play_lesson_i].total_slides )
-					SlidesControl.UpdateNewSlide(Control_Lessons.play_lesson_i, cur_test_num + 1);
+				SlidesControl.UpdateNewSlide(Control_Lessons.play_lesson_i, cur_test_num + 1);
 			} else {
-				score+= cur_score;
-			
 				GameObject.Find("Main Camera").audio.PlayOneShot(voice[(int)pic_run_sequence[cur_num % 4]]);	
 				can_click_timer = voice[(int)pic_run_sequence[cur_num]].length;
 				sound_time = 0;

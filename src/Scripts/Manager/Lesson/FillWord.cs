@@ -447,8 +447,7 @@ public class FillWord : MonoBehaviour {
 				
 				// - 更新课程
 				// 如果本已经存在于改进度的下一项就忽略
-				if( cur_test_num + 1 != Account.lessons[Control_Lessons.play_lesson_i].total_slides)
-					SlidesControl.UpdateNewSlide( Control_Lessons.play_lesson_i, cur_test_num +1);
+				SlidesControl.UpdateNewSlide( Control_Lessons.play_lesson_i, cur_test_num +1);
 			}
 			
 			// 读音

@@ -198,6 +198,7 @@ public partial class StoryBook :  MonoBehaviour
 		
 		sub_index += _forward;
 		sound.time = time [0, sub_index];
+		NewSub ();
 	}
 	
 	public virtual void LessonFinish ()
@@ -374,6 +375,7 @@ public partial class StoryBook :  MonoBehaviour
 		score = 0;
 		sub_index = 0;
 		correct_click = false;
+		NewSub ();
 	}
 	
 	public virtual void SrtParser ()

@@ -37,6 +37,7 @@ public class Control_Lessons:MonoBehaviour {
 	public void StartLesson(object _i){
 		Data.DestroyAd();
 		play_lesson_i=(int)_i;
+		GameObject.Find("Lessons").GetComponent<Control_Lessons>().ShowLessonsGUI(false);
 
 		if(Account.lessons[(int)_i].lesson_type==LessonType.StoryBook){
 			Instantiate(lesson_story_book);	
@@ -48,7 +49,6 @@ public class Control_Lessons:MonoBehaviour {
 		
 	
 		
-		GameObject.Find("Lessons").GetComponent<Control_Lessons>().ShowLessonsGUI(false);
 	}
 	
 	public void PlayVideo(object _i){

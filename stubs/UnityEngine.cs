@@ -75,9 +75,9 @@ namespace UnityEngine {
 		}
 
 		static object Call(MonoBehaviour m, string name) {
-			var key = (m.GetType(), name);
-			if (!methods.TryGetValue(key, out var method))
-				methods[key] = method = m.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+			var id = (m.GetType(), name);
+			if (!methods.TryGetValue(id, out var method))
+				methods[id] = method = m.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
 			if (method == null) return null;
 			try {
 				return method.Invoke(m, null);
@@ -106,10 +106,8 @@ namespace UnityEngine {
 	}
 
 	public class Object {
-		string object_name;
+		public string name;
 		internal bool destroyed;
-
-		public virtual string name { get { return object_name; } set { object_name = value; } }
 
 		public static implicit operator bool(Object o) {
 			return o != null && !o.destroyed;
@@ -176,7 +174,6 @@ namespace UnityEngine {
 	public class Component : Object {
 		internal GameObject game_object;
 		public GameObject gameObject { get { return game_object; } }
-		public override string name { get { return game_object.name; } set { game_object.name = value; } }
 		public AudioSource audio { get { return game_object.audio; } }
 
 		public T GetComponent<T>() where T : Component {

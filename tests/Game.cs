@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,9 +12,7 @@ class Game {
 	public string screen;
 
 	public static string NewData() {
-		var dir = Path.Combine(Path.GetTempPath(), "kidslessons-" + Guid.NewGuid());
-		Directory.CreateDirectory(dir);
-		return dir;
+		return Path.Combine(Path.GetTempPath(), "kidslessons-" + Guid.NewGuid());
 	}
 
 	public Game(string data, string platform = "WindowsPlayer") {

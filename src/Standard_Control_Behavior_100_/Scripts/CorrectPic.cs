@@ -92,6 +92,7 @@ public class CorrectPic : MonoBehaviour
 			{
 				GameObject.Find("Main Camera").audio.PlayOneShot(voice[(int)pic_run_sequence[cur_num]]);
 				can_click_timer = voice[(int)pic_run_sequence[cur_num]].length;
+				sound_time = 0;
 				break;
 			}
 			yield return new WaitForSeconds(0.1f);

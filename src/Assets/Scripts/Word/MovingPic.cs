@@ -99,6 +99,7 @@ public class MovingPic : MonoBehaviour
 			if( voice[(int)pic_run_sequence[cur_num % 4]] != null ){
 				GameObject.Find("Main Camera").audio.PlayOneShot(voice[(int)pic_run_sequence[cur_num % 4]]);
 				can_click_timer = voice[(int)pic_run_sequence[cur_num]].length;
+				sound_time = 0;
 				break;
 			}
 			yield return new WaitForSeconds(0.1f);

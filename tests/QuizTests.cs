@@ -22,7 +22,7 @@ public class QuizTests {
 			game.Click("\"Lesson\"");
 			game.Click("\"Slide 2");
 		}
-		Assert.DoesNotContain("\"Repeat\"", game.Do("show")); // the round's first question starts its timing afresh
+		Assert.DoesNotContain("\"Repeat\"", game.screen); // the round's first question starts its timing afresh
 		game.Answer(false);
 		game.Click("\"Lesson\"");
 		Assert.Equal(2, game.Count("[tick]"));

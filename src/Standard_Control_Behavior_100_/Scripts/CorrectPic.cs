@@ -93,6 +93,7 @@ public class CorrectPic : MonoBehaviour
 				GameObject.Find("Main Camera").audio.PlayOneShot(voice[(int)pic_run_sequence[cur_num]]);
 				can_click_timer = voice[(int)pic_run_sequence[cur_num]].length;
 				sound_time = 0;
+				max_score = 5;
 				break;
 			}
 			yield return new WaitForSeconds(0.1f);

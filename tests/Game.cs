@@ -54,18 +54,21 @@ class Game {
 		}
 	}
 
+	// clicks the right answer to the quiz question on the screen, or a wrong one
+	public string Pick(bool wrong) {
+		var lines = screen.Split('\n');
+		var answer = answers[lines.Select(l => l.Split('"')).First(p => p.Length > 1 && answers.ContainsKey(p[1]))[1]];
+		int i = Array.FindIndex(lines, l => l.StartsWith("texture") && l.EndsWith("[" + answer[0] + "]") && !l.StartsWith("texture 0 0"));
+		if (answer[1] == null)
+			return ClickLine(wrong ? lines.First(l => l.StartsWith("toggle") && l != lines[i - 1]) : lines[i - 1]);
+		return ClickLine(lines.Skip(i).Where(l => l.StartsWith("button")).Take(2).First(l => l.Contains("\"" + answer[1] + "\"") != wrong));
+	}
+
 	// answers a quiz slide's four questions, the first one wrong at first if asked; gives all it printed
 	public string Answer(bool wrong_first) {
 		var printed = "";
 		for (int q = 0; q < 4; q++) {
-			var lines = screen.Split('\n');
-			var answer = answers[lines.Select(l => l.Split('"')).First(p => p.Length > 1 && answers.ContainsKey(p[1]))[1]];
-			int i = Array.FindIndex(lines, l => l.StartsWith("texture") && l.EndsWith("[" + answer[0] + "]") && !l.StartsWith("texture 0 0"));
-			if (answer[1] == null)
-				printed += ClickLine(wrong_first ? lines.First(l => l.StartsWith("toggle") && l != lines[i - 1]) : lines[i - 1]);
-			else
-				printed += ClickLine(lines.Skip(i).Where(l => l.StartsWith("button")).Take(2).First(l => l.Contains("\"" + answer[1] + "\"") != wrong_first));
-			printed += Do("wait 1.3") + Do("wait 2.2");
+			printed += Pick(wrong_first) + Do("wait 1.3") + Do("wait 2.2");
 			if (wrong_first) q--;
 			wrong_first = false;
 		}

@@ -35,4 +35,19 @@ public class QuizTests {
 		Assert.Contains("\"Completed  \"", restarted);
 		Assert.Contains("\"Score  " + total + "\"", restarted);
 	}
+
+	[Theory]
+	[InlineData("WindowsPlayer")]
+	[InlineData("Android")]
+	public void Catch_the_Picture_quick_answer_after_a_late_one_scores_5(string platform) {
+		var game = new Game(Game.NewData(), platform);
+		game.Click("\"Catch the Picture\"");
+		game.Click("\"Slide 1");
+		game.Do("wait 18"); // the voice has ended and the pictures have wrapped with nothing selected
+		game.Pick(false);
+		game.Do("wait 1.1"); // the next question's voice has just begun
+		game.Pick(false);
+		game.Do("wait 2.2");
+		Assert.Contains("\"Score: 6\"", game.screen);
+	}
 }

@@ -223,10 +223,9 @@ public class MovingPic : MonoBehaviour
 	}
 	
 	public void RandomPic(){
-		random_flag = true;
-		
 		for(i = 0; i < 4; ++i){
 			if( sel[i] ){
+				random_flag = true;
 				int tmp_int = (int)pic_show_sequence[i];
 				
 				pic_show_sequence.sort(Com_Func.randomSort);

@@ -16,12 +16,7 @@ public class QuizTests {
 		game.Click("\"" + lesson + "\"");
 		game.Click("\"Slide 1");
 		Assert.Contains("* sound wrong", game.Answer(true));
-		if (game.screen.Contains("\"Continue\"")) {
-			game.Click("\"Continue\"");
-		} else {
-			game.Click("\"Lesson\"");
-			game.Click("\"Slide 2");
-		}
+		game.Click("\"Continue\""); // the slide's end screen, on PC too
 		Assert.DoesNotContain("\"Repeat\"", game.screen); // the round's first question starts its timing afresh
 		game.Answer(false);
 		game.Click("\"Lesson\"");

@@ -268,6 +268,11 @@ public class MovingPic : MonoBehaviour
 			LessonFinish();
 		}
 		
+		if( slide_end ){
+			StopSlide_M();
+			return;
+		}
+		
 		if( max_score == 1 && GUI.Button(repeat_rect, "Repeat") ){
 			GameObject.Find("Main Camera").audio.PlayOneShot(voice[(int)pic_run_sequence[cur_num]]);
 		}

@@ -270,6 +270,11 @@ public class FillWord : MonoBehaviour {
 		// 退出
 		if( GUI.Button( quit_rect, "Lesson")) LessonFinish();
 		
+		if( slide_end && locked_time <= 0){
+			StopSlide();
+			return;
+		}
+		
 		for( i = 0; i < 4; i++){
 			// 记录坐标
 			temp_pos.x = begin_pos.x + (pic_size.x + pic_gap.x) * (i % 2);

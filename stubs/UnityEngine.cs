@@ -354,6 +354,10 @@ namespace UnityEngine {
 		public static void Quit() { Engine.quit = true; }
 	}
 
+	public static class Debug {
+		public static bool isDebugBuild; // the host runs as a normal build
+	}
+
 	public static class Mathf {
 		public static float Abs(float f) { return Math.Abs(f); }
 	}

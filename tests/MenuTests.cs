@@ -18,8 +18,8 @@ public class MenuTests {
 		Assert.Contains("\"Completion  50 %\"", game.screen);
 		Assert.Contains("\"Score  7\"", game.screen);
 		Assert.Contains("* url http://www.kidslessons.example", game.Click("About us") + game.Click("style=url_btn"));
-		Assert.Contains("* print All prefs deleted", game.Do("key Space"));
-		Assert.Equal(5, new Game(data).Count("\"Completion  0 %\""));
+		Assert.DoesNotContain("All prefs deleted", game.Do("key Space")); // only a debug build deletes them
+		Assert.Contains("\"Score  7\"", new Game(data).screen);
 	}
 
 	[Fact]

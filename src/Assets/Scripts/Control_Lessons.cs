@@ -68,7 +68,7 @@ public class Control_Lessons:MonoBehaviour {
 	#region for debug
 	public void Update(){
 		//check all Prefs will be delete after run
-		if(Input.GetKeyDown(KeyCode.Space)){
+		if(Debug.isDebugBuild&&Input.GetKeyDown(KeyCode.Space)){
 			PlayerPrefs.DeleteAll();
 			print("All prefs deleted");
 		}

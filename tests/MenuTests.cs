@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,5 +34,20 @@ public class MenuTests {
 		Assert.Contains("\"Counting Song\"", game.screen);
 		game.Do("key Escape");
 		Assert.True(Engine.quit);
+	}
+
+	[Theory]
+	[InlineData("WindowsPlayer", 3, "\">\"")]
+	[InlineData("Android", 5, "style=right")]
+	public void Menu_pages_reach_each_of_17_lessons(string platform, int pages, string right) {
+		var game = new Game(Game.NewData(), platform);
+		Account.lessons = Enumerable.Range(1, 17).Select(n => new Lesson("Lesson " + n, null, null, LessonType.Video, "", 1, 0, new int[1])).ToArray();
+		Control_Lessons.GetTotalPage();
+		var seen = game.Do("show");
+		for (int p = 1; p < pages; p++)
+			seen += game.Click(right);
+		Assert.Contains("\"" + pages + "/" + pages + "\"", game.screen);
+		for (int n = 1; n <= 17; n++)
+			Assert.Contains("\"Lesson " + n + "\"", seen);
 	}
 }

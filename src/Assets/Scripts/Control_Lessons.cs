@@ -29,9 +29,9 @@ public class Control_Lessons:MonoBehaviour {
 	
 	public static void GetTotalPage(){
 		if(Data.runplatform==0)
-			total_page=Account.lessons.Length/(GUI_Lessons.rows*GUI_Lessons.columns+1)+1;
+			total_page=(Account.lessons.Length-1)/(GUI_Lessons.rows*GUI_Lessons.columns)+1;
 		else
-			total_page=(Account.lessons.Length+1)/(GUI_Lessons_M.rows*GUI_Lessons_M.columns+1)+1;
+			total_page=(Account.lessons.Length-1)/(GUI_Lessons_M.rows*GUI_Lessons_M.columns-1)+1;
 	}
 	
 	public void StartLesson(object _i){

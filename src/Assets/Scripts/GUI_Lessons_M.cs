@@ -73,7 +73,7 @@ public class GUI_Lessons_M:MonoBehaviour {
 	
 	public void MyLessons(){
 		var k=0;var i=new int();
-		for(i=0;i<Account.lessons.Length+(Control_Lessons.cur_page>1?1:0);i++){
+		for(i=0;i<Account.lessons.Length+Control_Lessons.cur_page-1;i++){
 			if(k>=(Control_Lessons.cur_page-1)*(rows*columns)
 				&&k<(Control_Lessons.cur_page)*(rows*columns)){
 					
@@ -82,7 +82,7 @@ public class GUI_Lessons_M:MonoBehaviour {
 					i--;//do not involve ad	
 				}else{
 					if(Control_Lessons.cur_page>1)
-						DisplayLesson(k%(rows*columns),i-1);	
+						DisplayLesson(k%(rows*columns),i-(Control_Lessons.cur_page-1));	
 					else
 						DisplayLesson(k%(rows*columns),i);	
 				}

@@ -143,9 +143,9 @@ public partial class StoryBook :  MonoBehaviour
 				}
 		
 		if(mode == 1){
-			if(Input.GetKey("left"))
+			if(Input.GetKeyDown("left"))
 				Reposition(-1);
-			else if(Input.GetKey("right"))
+			else if(Input.GetKeyDown("right"))
 				Reposition(1);
 			
 			if(Data.runplatform == 1)

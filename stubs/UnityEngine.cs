@@ -311,7 +311,7 @@ namespace UnityEngine {
 	public static class Input {
 		public static bool GetKeyDown(KeyCode key) { return Engine.key == key.ToString(); }
 		public static bool GetKeyUp(KeyCode key) { return Engine.key == key.ToString(); }
-		public static bool GetKey(string name) { return Engine.key == name; }
+		public static bool GetKeyDown(string name) { return Engine.key == name; }
 		public static bool GetButtonDown(string name) { return name == "Fire1" && Engine.click != null; }
 
 		// pixels, origin bottom left

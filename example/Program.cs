@@ -2,6 +2,7 @@
 // player loop from typed commands and prints each frame's screen as text.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -93,10 +94,15 @@ public class Host {
 		Engine.Frame();
 	}
 
+	const string usage = "commands: wait S | show | click X Y | key NAME | swipe DX | quit\n";
+
 	// Runs one command; gives the events it raised, then the last frame's screen.
 	public string Step(string line) {
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		var command = words.Length > 0 ? words[0] : "show";
+		int needed = command == "click" ? 2 : command == "wait" || command == "key" || command == "swipe" ? 1 : 0;
+		if (words.Length <= needed || command != "key" && !words.Skip(1).Take(needed).All(w => float.TryParse(w, out _)))
+			return usage;
 		if (command == "wait") {
 			Frames((int)Math.Round(float.Parse(words[1]) * 30));
 		} else if (command == "show") {
@@ -117,7 +123,7 @@ public class Host {
 			Engine.quit = true;
 			return "";
 		} else {
-			return "commands: wait S | show | click X Y | key NAME | swipe DX | quit\n";
+			return usage;
 		}
 		var text = new StringBuilder();
 		foreach (var e in Engine.events) text.Append("* ").Append(e).Append('\n');

@@ -12,6 +12,8 @@ public class MenuTests {
 		Assert.Equal(5, game.Count("\"Completion  0 %\""));
 		Assert.Equal(4, game.Count("\"Score  0\""));
 		Assert.Contains("\"1/1\"", game.screen);
+		Assert.StartsWith("commands:", game.Do("wait"));
+		Assert.StartsWith("commands:", game.Do("click 3 x"));
 		PlayerPrefs.SetInt("Com_slide0", 1);
 		PlayerPrefs.SetInt("Scores0-1", 7);
 

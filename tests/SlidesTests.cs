@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class SlidesTests {
@@ -22,5 +23,15 @@ public class SlidesTests {
 		Assert.Contains("\"Select Slide\"", game.screen);
 		Assert.Equal(2, game.Count("\"Slide "));
 		Assert.Contains("\"Select The Correct Verb In The Correct Picture\"", game.Click("\"Slide 1"));
+
+		game = new Game(Game.NewData(), "Android");
+		Account.lessons[0] = new Lesson("Many Slides", null, new Texture2D[17], LessonType.CorrectPic, "", 17, 0, new int[17]);
+		game.Do("show");
+		var seen = game.Click("\"Many Slides\"");
+		for (int p = 1; p < 5; p++)
+			seen += game.Click("style=right");
+		Assert.Contains("\"5/5\"", game.screen); // the ad takes a slot on each page
+		for (int n = 2; n <= 17; n++)
+			Assert.Contains("\"Slide " + n + "\"", seen);
 	}
 }

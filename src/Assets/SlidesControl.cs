@@ -78,7 +78,7 @@ public class SlidesControl : MonoBehaviour
 		if(Data.runplatform == Platform.PC)
 			total_page = (Account.lessons[Control_Lessons.play_lesson_i].total_slides - 1) / (rows*columns) + 1;
 		else
-			total_page = (Account.lessons[Control_Lessons.play_lesson_i].total_slides + 1) / (rows_M*columns_M+1) + 1;		
+			total_page = (Account.lessons[Control_Lessons.play_lesson_i].total_slides - 1) / (rows_M*columns_M-1) + 1;		
 	}
 	
 	
@@ -143,7 +143,7 @@ public class SlidesControl : MonoBehaviour
 	public virtual void ShowSlides_M()
 	{
 		int index = 0;
-		for(int i = 0; i < Account.lessons[Control_Lessons.play_lesson_i].total_slides + (cur_page > 1 ? 1 : 0); i++)
+		for(int i = 0; i < Account.lessons[Control_Lessons.play_lesson_i].total_slides + cur_page-1; i++)
 		{
 			if(index >= (cur_page-1)*(rows_M * columns_M) && index < cur_page * (rows_M*columns_M))
 			{
@@ -154,7 +154,7 @@ public class SlidesControl : MonoBehaviour
 				else 
 				{
 					if(cur_page > 1)
-						DisplaySlide_M(index%(rows_M * columns_M), i-1);
+						DisplaySlide_M(index%(rows_M * columns_M), i-(cur_page-1));
 					else
 						DisplaySlide_M(index%(rows_M * columns_M), i);
 				}

@@ -153,10 +153,7 @@ public class SlidesControl : MonoBehaviour
 				}
 				else 
 				{
-					if(cur_page > 1)
-						DisplaySlide_M(index%(rows_M * columns_M), i-(cur_page-1));
-					else
-						DisplaySlide_M(index%(rows_M * columns_M), i);
+					DisplaySlide_M(index%(rows_M * columns_M), i-(cur_page-1));
 				}
 			}
 			index ++;

@@ -81,10 +81,7 @@ public class GUI_Lessons_M:MonoBehaviour {
 				if(Data.ad_row==k%(rows*columns)){
 					i--;//do not involve ad	
 				}else{
-					if(Control_Lessons.cur_page>1)
-						DisplayLesson(k%(rows*columns),i-(Control_Lessons.cur_page-1));	
-					else
-						DisplayLesson(k%(rows*columns),i);	
+					DisplayLesson(k%(rows*columns),i-(Control_Lessons.cur_page-1));	
 				}
 			}				
 			k++;

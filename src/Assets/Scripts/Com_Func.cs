@@ -17,7 +17,7 @@ public class Com_Func:MonoBehaviour {
 	//format time
 	public static string SecsToTime(float _secs){
 		var tmptime=new int[3];
-		var timestr=null as string;
+		string timestr=null;
 		tmptime[1]=(int) _secs/60;
 		tmptime[2]=(int) _secs%60;
 

@@ -46,31 +46,31 @@ public class Data:MonoBehaviour {
 	
 	//read info from SRT: PicPath,Slide Type, Slide Count
 	public void InitialLessonInfo(){
-		var i=new int();var j=new int();
-		var temp_lessons=null as Lesson[];
+		var i=0;var j=0;
+		Lesson[] temp_lessons=null;
 		var srt=Resources.Load("Lessons/srt",typeof(TextAsset)) as TextAsset;
-		var slides=srt.text.Split("\n\n\n*\n"[3]);
+		var slides=srt.text.Split('*');
 		//initial Account	
 		temp_lessons=new Lesson[slides.Length];
 
 		//for each lesson
 		for(i=0;i<slides.Length;i++){
 			slides[i]=slides[i].Trim();
-			var temp_content=slides[i].Split("&\n"[0]);
+			var temp_content=slides[i].Split('&');
 			//set lesson data
-			var temp_info=temp_content[0].Trim().Split("\n"[0]);
+			var temp_info=temp_content[0].Trim().Split('\n');
 			var lesson_title=temp_info[0];
 			var lesson_pic=Resources.Load(Conf.Pic_Path+temp_info[1].Trim(),typeof(Texture2D)) as Texture2D;
-			var lesson_type=(LessonType)(int.Parse(temp_info[2]));
+			var lesson_type=(LessonType)int.Parse(temp_info[2]);
 						
-			var story_pics=null as Texture2D[];
-			var story_slide=new int();
-			var story_pic_urls=null as string[];
+			Texture2D[] story_pics=null;
+			var story_slide=0;
+			string[] story_pic_urls=null;
 			
 			if(lesson_type<LessonType.StoryBook){//pictures exist
-				story_slide=temp_content[1].Trim().Split("<"[0]).Length;
+				story_slide=temp_content[1].Trim().Split('<').Length;
 				story_pics=new Texture2D[story_slide];						
-				story_pic_urls=temp_info[3].Trim().Split(","[0]);
+				story_pic_urls=temp_info[3].Trim().Split(',');
 				for(j=0;j<story_slide;j++)
 					story_pics[j]=Resources.Load(Conf.Pic_Path+story_pic_urls[j].Trim(),typeof(Texture2D)) as Texture2D;	
 			}else{
@@ -127,7 +127,7 @@ public class Data:MonoBehaviour {
 	}
 
 	public static void CreateAd(){
-		var banner=null as GameObject;
+		GameObject banner=null;
 		if(Application.platform==RuntimePlatform.Android){
 			var banner_prefab=admob_android;
 			banner_prefab.GetComponent<AdMobAndroidAdapter>().y_pos=admob_android_pos[ad_row];

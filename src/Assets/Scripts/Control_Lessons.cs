@@ -11,9 +11,9 @@ public class Control_Lessons:MonoBehaviour {
 	//show Lesson Interface
 	public void ShowLessonsGUI(bool show){
 		if(Data.runplatform==0){
-			(GetComponent<GUI_Lessons>()).enabled=show;
+			GetComponent<GUI_Lessons>().enabled=show;
 		}else if(Data.runplatform==1){
-			(GetComponent<GUI_Lessons_M>()).enabled=show;	
+			GetComponent<GUI_Lessons_M>().enabled=show;	
 		}
 	}
 	
@@ -34,14 +34,14 @@ public class Control_Lessons:MonoBehaviour {
 			total_page=(Account.lessons.Length-1)/(GUI_Lessons_M.rows*GUI_Lessons_M.columns-1)+1;
 	}
 	
-	public void StartLesson(object _i){
+	public void StartLesson(int _i){
 		Data.DestroyAd();
-		play_lesson_i=(int)_i;
+		play_lesson_i=_i;
 		GameObject.Find("Lessons").GetComponent<Control_Lessons>().ShowLessonsGUI(false);
 
-		if(Account.lessons[(int)_i].lesson_type==LessonType.StoryBook){
+		if(Account.lessons[_i].lesson_type==LessonType.StoryBook){
 			Instantiate(lesson_story_book);	
-		}else if(Account.lessons[(int)_i].lesson_type==LessonType.Video){
+		}else if(Account.lessons[_i].lesson_type==LessonType.Video){
 			PlayVideo(_i);
 		}else{
 			Instantiate(slides_control);
@@ -51,7 +51,7 @@ public class Control_Lessons:MonoBehaviour {
 		
 	}
 	
-	public void PlayVideo(object _i){
+	public void PlayVideo(int _i){
 		if(Data.runplatform==0){
 			var keyslide=Resources.Load(Conf.Video_Path+Account.lessons[play_lesson_i].text_data.Trim(),typeof(GameObject)) as GameObject;
 			Instantiate(keyslide);	

@@ -121,9 +121,9 @@ public class Data:MonoBehaviour {
 	//checkplatform- show gui
 	public void ShowGUI(){
 		if(runplatform==0)
-			(GameObject.Find("Lessons").GetComponent<GUI_Lessons>()).enabled=true;
+			GameObject.Find("Lessons").GetComponent<GUI_Lessons>().enabled=true;
 		else if(runplatform==1)
-			(GameObject.Find("Lessons").GetComponent<GUI_Lessons_M>()).enabled=true;
+			GameObject.Find("Lessons").GetComponent<GUI_Lessons_M>().enabled=true;
 	}
 
 	public static void CreateAd(){

@@ -67,9 +67,8 @@ public class GUI_Lessons:MonoBehaviour {
 		}
 	}
 	
-	public void DisplayLesson(int _count,object _i){
-		var the_lesson_rect=new Rect();
-		the_lesson_rect=lesson_rect;
+	public void DisplayLesson(int _count,int _i){
+		var the_lesson_rect=lesson_rect;
 		the_lesson_rect.x=lesson_rect.x+(_count%columns)*(lesson_gap_x+430);
 		the_lesson_rect.y=lesson_rect.y+(_count/columns)*(lesson_gap_y+120);
 		
@@ -80,14 +79,14 @@ public class GUI_Lessons:MonoBehaviour {
 		GUI.color=new Color(1,1,1,1);
 		
 		GUI.BeginGroup(the_lesson_rect);
-		if(Account.lessons[(int)_i].picture)
-			GUI.DrawTexture(new Rect(7,13,94,94),Account.lessons[(int)_i].picture);
+		if(Account.lessons[_i].picture)
+			GUI.DrawTexture(new Rect(7,13,94,94),Account.lessons[_i].picture);
 		GUI.DrawTexture(new Rect(5,10,100,100),frame);
 		
-		GUI.Label(new Rect(110,10,310,60),Account.lessons[(int)_i].title);
+		GUI.Label(new Rect(110,10,310,60),Account.lessons[_i].title);
 		
 		//completion of the lesson
-		var ratio=((Account.lessons[(int)_i].com_slides*100)/Account.lessons[(int)_i].total_slides).ToString("f0");
+		var ratio=((Account.lessons[_i].com_slides*100)/Account.lessons[_i].total_slides).ToString("f0");
 		if(ratio=="100"){
 			GUI.Label(new Rect(110,80,355,60),"Completed  ","completion");
 			GUI.DrawTexture(new Rect(45,55,70,70),tick);
@@ -95,9 +94,9 @@ public class GUI_Lessons:MonoBehaviour {
 			GUI.Label(new Rect(110,80,355,60),"Completion  "+ratio+" %","completion");	
 		}
 		//lesson scores for quiz and storybook
-		if(Account.lessons[(int)_i].lesson_type<LessonType.Video){
-			var the_total_scores=new int();
-			for(var j=0;j<Account.lessons[(int)_i].scores.Length;j++) the_total_scores+=Account.lessons[(int)_i].scores[j];
+		if(Account.lessons[_i].lesson_type<LessonType.Video){
+			var the_total_scores=0;
+			for(var j=0;j<Account.lessons[_i].scores.Length;j++) the_total_scores+=Account.lessons[_i].scores[j];
 			GUI.Label(new Rect(300,80,80,60),"Score  "+the_total_scores,"score");
 		}
 

@@ -72,8 +72,8 @@ public class GUI_Lessons_M:MonoBehaviour {
 	}
 	
 	public void MyLessons(){
-		var k=0;var i=new int();
-		for(i=0;i<Account.lessons.Length+Control_Lessons.cur_page-1;i++){
+		var k=0;
+		for(var i=0;i<Account.lessons.Length+Control_Lessons.cur_page-1;i++){
 			if(k>=(Control_Lessons.cur_page-1)*(rows*columns)
 				&&k<(Control_Lessons.cur_page)*(rows*columns)){
 					
@@ -88,9 +88,8 @@ public class GUI_Lessons_M:MonoBehaviour {
 		}
 	}
 	
-	public void DisplayLesson(int _count,object _i){
-		var the_lesson_rect=new Rect();
-		the_lesson_rect=lesson_rect;
+	public void DisplayLesson(int _count,int _i){
+		var the_lesson_rect=lesson_rect;
 		the_lesson_rect.x=lesson_rect.x+(_count%columns)*(lesson_gap_x+480);
 		the_lesson_rect.y=lesson_rect.y+(_count/columns)*(lesson_gap_y+155);
 		
@@ -101,14 +100,14 @@ public class GUI_Lessons_M:MonoBehaviour {
 		GUI.color=new Color(1,1,1,1);
 		
 		GUI.BeginGroup(the_lesson_rect);
-		if(Account.lessons[(int)_i].picture)
-			GUI.DrawTexture(new Rect(7,23,104,104),Account.lessons[(int)_i].picture);
+		if(Account.lessons[_i].picture)
+			GUI.DrawTexture(new Rect(7,23,104,104),Account.lessons[_i].picture);
 		GUI.DrawTexture(new Rect(5,19,110,110),frame);
 		
-		GUI.Label(new Rect(125,10,455,80),Account.lessons[(int)_i].title);
+		GUI.Label(new Rect(125,10,455,80),Account.lessons[_i].title);
 		
 		//completion of the lesson
-		var ratio=((Account.lessons[(int)_i].com_slides*100)/Account.lessons[(int)_i].total_slides).ToString("f0");
+		var ratio=((Account.lessons[_i].com_slides*100)/Account.lessons[_i].total_slides).ToString("f0");
 		if(ratio=="100"){
 			GUI.Label(new Rect(125,100,355,50),"Completed  ","completion");
 			GUI.DrawTexture(new Rect(50,70,70,70),tick);
@@ -116,9 +115,9 @@ public class GUI_Lessons_M:MonoBehaviour {
 			GUI.Label(new Rect(125,100,355,50),"Completion  "+ratio+" %","completion");	
 		}
 		//lesson scores for quiz and storybook
-		if(Account.lessons[(int)_i].lesson_type<LessonType.Video){
-			var the_total_scores=new int();
-			for(var j=0;j<Account.lessons[(int)_i].scores.Length;j++) the_total_scores+=Account.lessons[(int)_i].scores[j];
+		if(Account.lessons[_i].lesson_type<LessonType.Video){
+			var the_total_scores=0;
+			for(var j=0;j<Account.lessons[_i].scores.Length;j++) the_total_scores+=Account.lessons[_i].scores[j];
 			GUI.Label(new Rect(380,100,200,50),"Score  "+the_total_scores,"score");
 		} 
 

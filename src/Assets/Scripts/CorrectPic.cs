@@ -165,7 +165,7 @@ public class CorrectPic : MonoBehaviour
 		{
 			GUI.skin = interface_skin;
 
-			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3((float)Screen.width / Conf.X, (float)Screen.height / Conf.Y, 1f));
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / Conf.X, Screen.height / Conf.Y, 1f));
 			GUI.DrawTexture(test_border_rect, bg_pic);
             GUI.BeginGroup(test_border_rect);
             Play(); //游戏界面		
@@ -175,7 +175,7 @@ public class CorrectPic : MonoBehaviour
 		{
 			GUI.skin = interface_skin_M;
 
-			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3((float)Screen.width / Conf.X_M, (float)Screen.height / Conf.Y_M, 1f));
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / Conf.X_M, Screen.height / Conf.Y_M, 1f));
 			GUI.DrawTexture(test_border_rect_M, bg_pic);
             GUI.BeginGroup(test_border_rect_M);
             Play_M();

@@ -41,10 +41,10 @@ public class MovingPic : MonoBehaviour
 	private Vector2 temp_pos = new Vector2();
 	private int i = 0, j = 0;
 	
-	private UnityScript.Lang.Array pic_run_sequence = new UnityScript.Lang.Array(new object[]{0,1,2,3});
+	private UnityScript.Lang.Array pic_run_sequence = new UnityScript.Lang.Array(0,1,2,3);
 	private int cur_num = 0;
 	
-	private UnityScript.Lang.Array pic_show_sequence = new UnityScript.Lang.Array(new object[]{0,1,2,3});
+	private UnityScript.Lang.Array pic_show_sequence = new UnityScript.Lang.Array(0,1,2,3);
 	private bool running = true;
 	
 	private float can_click_timer;
@@ -132,9 +132,7 @@ public class MovingPic : MonoBehaviour
 			return;
 		
 		sound_time += Time.deltaTime;
-		int tmp_l = (int)pic_run_sequence[cur_num];
-		
-		float sound_totaltime = voice[tmp_l].length;
+		float sound_totaltime = voice[(int)pic_run_sequence[cur_num]].length;
 		
 		if( sound_time >= sound_totaltime ){
 			max_score = 1;
@@ -203,7 +201,7 @@ public class MovingPic : MonoBehaviour
 			moving_pos[0] = moving_pos[2] += moving_speed;
 			moving_pos[1] = moving_pos[3] -= moving_speed;
 					
-			if( moving_pos[0] >= Conf.X*1f ){
+			if( moving_pos[0] >= Conf.X ){
 				moving_pos[0] = moving_pos[2] = 0;
 				moving_pos[1] = moving_pos[3] = Conf.X - 220;
 				
@@ -213,7 +211,7 @@ public class MovingPic : MonoBehaviour
 			moving_pos_M[0] = moving_pos_M[2] += moving_speed;
 			moving_pos_M[1] = moving_pos_M[3] -= moving_speed;
 					
-			if( moving_pos_M[0] >= Conf.X_M*1f ){
+			if( moving_pos_M[0] >= Conf.X_M ){
 				moving_pos_M[0] = moving_pos_M[2] = 0;
 				moving_pos_M[1] = moving_pos_M[3] = Conf.X_M - 300;
 				

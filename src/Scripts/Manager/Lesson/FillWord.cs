@@ -93,10 +93,10 @@ public class FillWord : MonoBehaviour {
 	private int score = 0;
 	
 	// 图片的随机数组
-	private UnityScript.Lang.Array pic_run_sequence = new UnityScript.Lang.Array( new object[]{0,1,2,3});
+	private UnityScript.Lang.Array pic_run_sequence = new UnityScript.Lang.Array( 0,1,2,3);
 	private int cur_num = 0;
 	
-	private UnityScript.Lang.Array pic_show_sequence = new UnityScript.Lang.Array( new object[]{0, 1, 2, 3});
+	private UnityScript.Lang.Array pic_show_sequence = new UnityScript.Lang.Array( 0, 1, 2, 3);
 	private int clicked_num;
 	
 	// checking
@@ -464,7 +464,7 @@ public class FillWord : MonoBehaviour {
 			// 接句子
 			var _temp = "";
 			if( correct[(int)pic_run_sequence[cur_num]] == 0){
-				_temp = word1[(int)pic_run_sequence[cur_num]];;
+				_temp = word1[(int)pic_run_sequence[cur_num]];
 			}else if( correct[(int)pic_run_sequence[cur_num]] == 1){
 				_temp = word2[(int)pic_run_sequence[cur_num]];
 			}

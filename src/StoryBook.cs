@@ -167,9 +167,9 @@ public partial class StoryBook :  MonoBehaviour
 	
 	public virtual void OnGUI ()
 	{
-		if (Data.runplatform == 0) {
+		if (Data.runplatform == Platform.PC) {
 			GUI.skin = interface_skin;
-			GUI.matrix = Matrix4x4.TRS (new Vector3 (0, 0, 0), Quaternion.identity, new Vector3 (1F * Screen.width / Conf.X, 1F * Screen.height / Conf.Y, 1));
+			GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3 (1F * Screen.width / Conf.X, 1F * Screen.height / Conf.Y, 1));
 
 			// Test Area
 			GUI.DrawTexture (test_border_rect, bg_pic);
@@ -178,7 +178,7 @@ public partial class StoryBook :  MonoBehaviour
 			GUI.EndGroup ();
 		} else {
 			GUI.skin = interface_skin_M;
-			GUI.matrix = Matrix4x4.TRS (new Vector3 (0, 0, 0), Quaternion.identity, new Vector3 (1F * Screen.width / Conf.X_M, 1F * Screen.height / Conf.Y_M, 1));
+			GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3 (1F * Screen.width / Conf.X_M, 1F * Screen.height / Conf.Y_M, 1));
 			
 			// Test Area_M
 			GUI.DrawTexture (test_border_rect_M, bg_pic);

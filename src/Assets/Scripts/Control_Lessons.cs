@@ -10,7 +10,7 @@ public class Control_Lessons:MonoBehaviour {
 	
 	//show Lesson Interface
 	public void ShowLessonsGUI(bool show){
-		if(Data.runplatform==0){
+		if(Data.runplatform==Platform.PC){
 			GetComponent<GUI_Lessons>().enabled=show;
 		}else if(Data.runplatform==1){
 			GetComponent<GUI_Lessons_M>().enabled=show;	
@@ -28,7 +28,7 @@ public class Control_Lessons:MonoBehaviour {
 	}
 	
 	public static void GetTotalPage(){
-		if(Data.runplatform==0)
+		if(Data.runplatform==Platform.PC)
 			total_page=(Account.lessons.Length-1)/(GUI_Lessons.rows*GUI_Lessons.columns)+1;
 		else
 			total_page=(Account.lessons.Length-1)/(GUI_Lessons_M.rows*GUI_Lessons_M.columns-1)+1;
@@ -52,7 +52,7 @@ public class Control_Lessons:MonoBehaviour {
 	}
 	
 	public void PlayVideo(int _i){
-		if(Data.runplatform==0){
+		if(Data.runplatform==Platform.PC){
 			var keyslide=Resources.Load(Conf.Video_Path+Account.lessons[play_lesson_i].text_data.Trim(),typeof(GameObject)) as GameObject;
 			Instantiate(keyslide);	
 			SlidesControl.UpdateNewSlide(play_lesson_i,1);

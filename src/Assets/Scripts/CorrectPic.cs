@@ -161,7 +161,7 @@ public class CorrectPic : MonoBehaviour
 	//游戏界面定义区
 	public void OnGUI()
 	{
-		if (Data.runplatform == 0)
+		if (Data.runplatform == Platform.PC)
 		{
 			GUI.skin = interface_skin;
 

@@ -6,7 +6,7 @@ public class Data:MonoBehaviour {
 	public static AudioClip sound_wrong;
 	public static Texture2D pic_correct;
 	public static Texture2D pic_wrong;
-	public static int runplatform=0;
+	public static int runplatform=Platform.PC;
 
 	public GameObject admob_android_prefbab;
 	public static GameObject admob_android;
@@ -120,7 +120,7 @@ public class Data:MonoBehaviour {
 	
 	//checkplatform- show gui
 	public void ShowGUI(){
-		if(runplatform==0)
+		if(runplatform==Platform.PC)
 			GameObject.Find("Lessons").GetComponent<GUI_Lessons>().enabled=true;
 		else if(runplatform==1)
 			GameObject.Find("Lessons").GetComponent<GUI_Lessons_M>().enabled=true;
@@ -131,7 +131,7 @@ public class Data:MonoBehaviour {
 		if(Application.platform==RuntimePlatform.Android){
 			var banner_prefab=admob_android;
 			banner_prefab.GetComponent<AdMobAndroidAdapter>().y_pos=admob_android_pos[ad_row];
-			banner=Instantiate(banner_prefab, new Vector3(0, 0, 0), Quaternion.identity ) as GameObject;
+			banner=Instantiate(banner_prefab, Vector3.zero, Quaternion.identity ) as GameObject;
 			banner.name="AdMobBanner";
 		}else if(Application.platform==RuntimePlatform.IPhonePlayer){
 

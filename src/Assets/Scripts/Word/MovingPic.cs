@@ -167,7 +167,7 @@ public class MovingPic : MonoBehaviour
 	}
 	
 	void OnGUI(){			
-		if( Data.runplatform == 0 ){		
+		if( Data.runplatform == Platform.PC ){		
 			GUI.skin = interface_skin;
 			GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, 
 				new Vector3(1.0f * Screen.width / Conf.X, 1.0f * Screen.height / Conf.Y, 1f));
@@ -197,7 +197,7 @@ public class MovingPic : MonoBehaviour
 	}
 	
 	public void Run(){
-		if( Data.runplatform == 0 ){
+		if( Data.runplatform == Platform.PC ){
 			moving_pos[0] = moving_pos[2] += moving_speed;
 			moving_pos[1] = moving_pos[3] -= moving_speed;
 					

@@ -184,7 +184,7 @@ public class FillWord : MonoBehaviour {
 	// 绘制
 	// ----------------------------------------------------
 	void OnGUI(){
-		if( Data.runplatform == 0){
+		if( Data.runplatform == Platform.PC){
 			GUI.skin = interface_skin;
 			GUI.matrix = Matrix4x4.TRS( Vector3.zero, Quaternion.identity, new Vector3( 1f * Screen.width / Conf.X, 1f * Screen.height / Conf.Y, 1));
 			

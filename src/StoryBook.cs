@@ -3,7 +3,7 @@ using UnityEngine;
 using Array = UnityScript.Lang.Array;
 
 [Serializable]
-public partial class StoryBook :  MonoBehaviour
+public class StoryBook :  MonoBehaviour
 {
 	public GUISkin interface_skin;
 	public GUISkin interface_skin_M;

@@ -203,8 +203,7 @@ public class SlidesControl : MonoBehaviour
 		Data.RandomRow();
 		Data.CreateAd();
 		
-		Control_Lessons CL =  GameObject.Find("Lessons").GetComponent<Control_Lessons>();
-		CL.ShowLessonsGUI(true);
+		GameObject.Find("Lessons").GetComponent<Control_Lessons>().ShowLessonsGUI(true);
      	GameObject.Destroy(gameObject);
 	}
 	

@@ -421,17 +421,17 @@ public class StoryBook :  MonoBehaviour
 		for (i = 0; i < sub_blocks.Length; i++)
 				if (sub_blocks [i].Contains ("-->") && sub_count < total_subs) {
 						// time line
-						int temp1 = int.Parse (sub_blocks [i].Substring (0, 2));
-						int temp2 = int.Parse (sub_blocks [i].Substring (3, 2));
-						int temp3 = int.Parse (sub_blocks [i].Substring (6, 2));
-						int temp4 = int.Parse (sub_blocks [i].Substring (9, 3));
-						time [0, sub_count] = Com_Func.TimeToSeconds (temp1, temp2, temp3, temp4);
+						int hours = int.Parse (sub_blocks [i].Substring (0, 2));
+						int minutes = int.Parse (sub_blocks [i].Substring (3, 2));
+						int seconds = int.Parse (sub_blocks [i].Substring (6, 2));
+						int millis = int.Parse (sub_blocks [i].Substring (9, 3));
+						time [0, sub_count] = Com_Func.TimeToSeconds (hours, minutes, seconds, millis);
 
-						temp1 = int.Parse (sub_blocks [i].Substring (17, 2));
-						temp2 = int.Parse (sub_blocks [i].Substring (20, 2));
-						temp3 = int.Parse (sub_blocks [i].Substring (23, 2));
-						temp4 = int.Parse (sub_blocks [i].Substring (26, 3));
-						time [1, sub_count] = Com_Func.TimeToSeconds (temp1, temp2, temp3, temp4);
+						hours = int.Parse (sub_blocks [i].Substring (17, 2));
+						minutes = int.Parse (sub_blocks [i].Substring (20, 2));
+						seconds = int.Parse (sub_blocks [i].Substring (23, 2));
+						millis = int.Parse (sub_blocks [i].Substring (26, 3));
+						time [1, sub_count] = Com_Func.TimeToSeconds (hours, minutes, seconds, millis);
 
 						// subtitle line
 						i++;
@@ -451,15 +451,15 @@ public class StoryBook :  MonoBehaviour
 						}
 						else{
 							for(j=2; j<rect_info.Length; j++){
-								temp1 = int.Parse (rect_info[j].Substring(0, 2));
-								temp2 = int.Parse (rect_info[j].Substring(3, 2));
-								temp3 = int.Parse (rect_info[j].Substring(6, 2));
-								temp4 = int.Parse (rect_info[j].Substring(9, 3));
+								hours = int.Parse (rect_info[j].Substring(0, 2));
+								minutes = int.Parse (rect_info[j].Substring(3, 2));
+								seconds = int.Parse (rect_info[j].Substring(6, 2));
+								millis = int.Parse (rect_info[j].Substring(9, 3));
 								if(j == 2){
-									box_seq_end[box_count] = Com_Func.TimeToSeconds (temp1, temp2, temp3, temp4);
+									box_seq_end[box_count] = Com_Func.TimeToSeconds (hours, minutes, seconds, millis);
 									box_count++;}
 								else
-									box_seq_end[box_count-1] = Com_Func.TimeToSeconds (temp1, temp2, temp3, temp4);
+									box_seq_end[box_count-1] = Com_Func.TimeToSeconds (hours, minutes, seconds, millis);
 								
 								box_seq_start[box_count] = box_seq_end[box_count-1];
 								box_seq_titles[box_count] = box_title[int.Parse (rect_info[j].Substring(14)) - 1];

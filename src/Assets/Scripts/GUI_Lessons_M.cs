@@ -24,7 +24,7 @@ public class GUI_Lessons_M:MonoBehaviour {
 	public static int rows=5;
 	public static int columns=1;
 
-	public System.Collections.IEnumerator Start(){
+	public IEnumerator Start(){
 		Data.RandomRow();
 		Control_Lessons.GetTotalPage();
 		//wait create ad
